@@ -1,0 +1,10 @@
+namespace DockWalkLib
+{
+    public class Class1
+    {
+        public Class1()
+        {
+
+        }
+    }
+}
