@@ -2,6 +2,7 @@ using System;
 using System.Security.Principal;
 using System.IO;
 using System.Security.AccessControl;
+using System.Configuration;
 
 namespace DockWalkLib.com
 {
@@ -111,6 +112,12 @@ namespace DockWalkLib.com
             }
 
             return error;
+        }
+        //***********************************
+        public static string GetConnString(string name, string defaultConnStr)
+        {
+            ConnectionStringSettings setting = ConfigurationManager.ConnectionStrings[name];
+            return setting == null ? defaultConnStr : setting.ConnectionString;
         }
         //***********************************
         public static int GetSum(string code)

@@ -10,7 +10,7 @@ namespace DockWalkLib.data
 {
     class DockDbAs
     {
-        public const string connStr = "Driver={iSeries Access ODBC DRIVER};Protocol=TCPIP;System=203.0.113.10;DSN=AS400;UID=<user>;PWD=<password>;Connect Timeout=300;";
+        public static readonly string connStr = Utilities.GetConnString("AS400", "Driver={iSeries Access ODBC DRIVER};Protocol=TCPIP;System=203.0.113.10;DSN=AS400;UID=<user>;PWD=<password>;Connect Timeout=300;");
 
         public DockProObj GetProObjHeader(DataRow dr)
         {

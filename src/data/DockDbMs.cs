@@ -6,7 +6,7 @@ using DockWalkLib.com;
 
 namespace DockWalkLib.data {
     class DockDbMs {
-        public const string connStr = "Driver={SQL Server};Server=db-server.example;Database=Brims;UID=sa;PWD=<password>;";
+        public static readonly string connStr = Utilities.GetConnString("Brims", "Driver={SQL Server};Server=db-server.example;Database=Brims;UID=sa;PWD=<password>;");
 
         #region Dock Data
         public string UploadProData(string phone,string data,DockProObj obj, string user) {

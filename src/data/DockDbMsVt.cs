@@ -9,7 +9,7 @@ namespace DockWalkLib.data
 {
     class DockDbMsVt
     {
-        public const string connStr = "Driver={SQL Server};Server=203.0.113.10;Database=vDispatch;UID=db_user;PWD=<password>;";
+        public static readonly string connStr = Utilities.GetConnString("vDispatch", "Driver={SQL Server};Server=203.0.113.10;Database=vDispatch;UID=db_user;PWD=<password>;");
 
         //***********************************
         public string GetBranchList(out List<DockBranch> list)

@@ -101,7 +101,7 @@ namespace DockWalkLib.data
 
             DbProcess db1 = new DbProcess();
             DataTable dt;
-            mError = db1.GetData("Driver={SQL Server};Server=db-server.example;Database=Brims;UID=db_user;PWD=<password>;", mySQL, out dt);
+            mError = db1.GetData(Utilities.GetConnString("Brims", "Driver={SQL Server};Server=db-server.example;Database=Brims;UID=db_user;PWD=<password>;"), mySQL, out dt);
             if (mError != null)//DB error
             {
                 result.Title = "NG";
@@ -140,7 +140,7 @@ namespace DockWalkLib.data
             SQL.Append(GPSOn);
             SQL.Append("')");
             string sql = SQL.ToString();
-            mError = db1.SetData("Driver={SQL Server};Server=db-server.example;Database=Brims;UID=db_user;PWD=<password>;", sql);
+            mError = db1.SetData(Utilities.GetConnString("Brims", "Driver={SQL Server};Server=db-server.example;Database=Brims;UID=db_user;PWD=<password>;"), sql);
             if (mError != null)//DB error
             {
                 result.Title = "NG";

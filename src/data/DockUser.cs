@@ -74,7 +74,7 @@ namespace DockWalkLib.data
 
             string sql = "SELECT A.ID,A.MG_ID,A.Name,A.Branch FROM MinovioMobile.dbo.MUser AS A LEFT JOIN MinovioMobile.dbo.MAppMng AS B ON A.MG_ID=B.MG_ID WHERE Phone='" + Phone.Replace("'", "''") + "' AND B.Name='" + App_MG_ID.Replace("'", "''") + "'";
             DbProcess db = new DbProcess();
-            err = db.GetData("Driver={SQL Server};Server=db-server.example;Database=Brims;UID=<user>;PWD=<password>;", sql, out DataTable dt);
+            err = db.GetData(Utilities.GetConnString("Brims", "Driver={SQL Server};Server=db-server.example;Database=Brims;UID=<user>;PWD=<password>;"), sql, out DataTable dt);
 
             if (err != null)
             {
