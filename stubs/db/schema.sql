@@ -21,8 +21,20 @@ CREATE TABLE dbo.MDeviceHx (MU_ID int, Name varchar(50), Password varchar(50), P
 CREATE TABLE dbo.MDockWalkJson (MU_ProNo int, MU_JSON varchar(1000), MU_Phone char(16), MU_User varchar(50),
     MU_SaveDate char(8), MU_SaveTime char(6), MU_UpMsFlag char(1), MU_UpMsDate char(8), MU_UpMsTime char(6),
     MU_UpAsFlag char(1), MU_UpAsDate char(8), MU_UpAsTime char(6));
+CREATE TABLE dbo.MDockTrailer (DDT_ORIGIN_TERM varchar(3), DDT_DESTINATION_TERM varchar(3),
+    DDT_STD_TRAILER varchar(16), DDT_TRIP_NUMBER varchar(8), DDT_PRO_NO varchar(10), DDT_SHIPPER_NAME varchar(60),
+    DDT_CONSIGNEE_NAME varchar(60), DDT_QTY_SKIDS int, DDT_QTY_PIECES int, DDT_WEIGHT int);
+-- Every value of the given MDockPro SQL is a quoted literal, an empty one for a field the phone left out.
+CREATE TABLE dbo.MDockPro (ProNo varchar(10), Trip varchar(8), Orgtrm varchar(3), Destrm varchar(3),
+    Trailer varchar(16), ShpName varchar(60), ShpAddr varchar(60), ShpCity varchar(30), ShpProv varchar(30),
+    ConName varchar(60), ConAddr varchar(60), ConCity varchar(30), ConProv varchar(30), Skids varchar(8),
+    Pieces varchar(12), Weight varchar(12), Qty varchar(4), Note varchar(100), Uom varchar(10), Branch varchar(10),
+    Door varchar(16), Rock varchar(16), Arrived varchar(8), TrailerType varchar(10));
 INSERT INTO dbo.MAppMng VALUES (1, 'DOCKWALK');
 INSERT INTO dbo.MUser VALUES (1, 1, 'JSMITH', 'pass123', '4165550123', 'TOR');
+INSERT INTO dbo.MDockTrailer VALUES
+    ('010', 'MTL', 'TR1001', '4521', '70000001', 'ACME PARTS', 'BETA SUPPLY', 2, 14, 850),
+    ('010', 'OTT', 'TR1001', '4521', '70000002', 'GAMMA TOOLS', 'DELTA HARDWARE', 1, 3, 120);
 
 \connect vdispatch
 SET SESSION AUTHORIZATION dockwalk;
