@@ -33,21 +33,21 @@ namespace DockWalkLib.com
             string filename = GetLogFileName(ref error);
             if (error != null) return error;
             
-            Write(filename, message);
+            error = Write(filename, message);
             return error;
         }
 //*************************************************
         public static string WriteEmptyLine()
         {
             string error = null;
-            WriteLog(string.Empty);
+            error = WriteLog(string.Empty);
             return error;
         }
 //*************************************************
         public static string WriteDashedLine()
         {
             string error = null;
-            WriteLog(DOUBLE_DASHED_LINE);
+            error = WriteLog(DOUBLE_DASHED_LINE);
             return error;
         }
         
