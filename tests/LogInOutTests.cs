@@ -16,6 +16,7 @@ namespace DockWalkLib.Tests
             Assert.Equal("OK", re.Title);
             Assert.Equal(new[] { "TOR" }, re.Detail);
             Assert.Equal(before + 1, System.Convert.ToInt64(Phone.Scalar("Brims", "SELECT COUNT(*) FROM dbo.MDeviceHx WHERE Phone=?", "4165550123")));
+            Assert.Equal(0L, System.Convert.ToInt64(Phone.Scalar("Brims", "SELECT COUNT(*) FROM dbo.MDeviceHx WHERE Password=?", "pass123")));
         }
 
         [Fact]

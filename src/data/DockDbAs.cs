@@ -123,11 +123,16 @@ namespace DockWalkLib.data
             DateTime dtm = DateTime.Now;
             dtm = dtm.AddHours(-12);
             string day = dtm.ToString("yyyyMMdd");
-            string sqlStr = "SELECT * FROM PDVILIB.BLPNOTPF WHERE BNPRO#='" + sqlQuote(obj.ProNo) + "' AND BNUSER='" + sqlQuote(user) + "' AND BNDAT@>='" + day + "'";
+            string user_str = user;
+
+            if (user.Length > 10)
+                user_str = user.Substring(0, 10);
+
+            string sqlStr = "SELECT * FROM PDVILIB.BLPNOTPF WHERE BNPRO#='" + sqlQuote(obj.ProNo) + "' AND BNUSER='" + sqlQuote(user_str) + "' AND BNDAT@>='" + day + "'";
 
             if (user.ToUpper() == "TEST")
             {
-                sqlStr = "SELECT * FROM PDVILIB.BLPNOTPF WHERE BNPRO#='99999999' AND BNUSER='" + sqlQuote(user) + "' AND BNDAT@>='" + day + "'";
+                sqlStr = "SELECT * FROM PDVILIB.BLPNOTPF WHERE BNPRO#='99999999' AND BNUSER='" + sqlQuote(user_str) + "' AND BNDAT@>='" + day + "'";
             }
 
             OdbcDataReader dr = null;
@@ -319,7 +324,9 @@ namespace DockWalkLib.data
             }
 
             sb.Append("' AND BNUSER='");
-            sb.Append(sqlQuote(user));
+            sb.Append(sqlQuote(user_str));
+            sb.Append("' AND BNDAT@>='");
+            sb.Append(DateTime.Now.AddHours(-12).ToString("yyyyMMdd"));
             sb.Append("'");
 
             string sqlStr = sb.ToString();

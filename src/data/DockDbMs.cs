@@ -44,6 +44,7 @@ namespace DockWalkLib.data {
                     InsertDockWalkJson(conn, obj.ProNo, phone, user, data, 0);
                 }
             } catch (Exception ex) {
+                result = ex.Message;
                 Log.WriteLog("Error: (UploadProData) " + ex.Message);
             } finally {
                 if(conn!=null) conn.Close();
@@ -241,6 +242,7 @@ namespace DockWalkLib.data {
                     Log.WriteLog("Error: (Insert Select Item) " + result);
                 }
             } catch (Exception ex) {
+                result = ex.Message;
                 Log.WriteLog("Error: (Open DB) " + ex.Message);
             } finally {
                 if (conn != null) conn.Close();
@@ -296,6 +298,7 @@ namespace DockWalkLib.data {
 
                     result = InsertDockWalkJson(conn, obj.ProNo, phone, user, data, mode, day1, time1, day2, time2);
                 } catch (Exception ex) {
+                    result = ex.Message;
                     Log.WriteLog("Error: (UploadProData) " + ex.Message);
                 } finally {
                     if (conn != null) conn.Close();

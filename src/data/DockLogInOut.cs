@@ -51,6 +51,13 @@ namespace DockWalkLib.data
                         return result;
                     }
                 }
+                else
+                {
+                    mError = "Data Format Issue";
+                    result.Title = "NG";
+                    result.Detail.Add(mError);
+                    return result;
+                }
             }
             else
             {
@@ -128,7 +135,6 @@ namespace DockWalkLib.data
             SQL.Append(SqlText(Name));
             SQL.Append("',");
             SQL.Append("'");
-            SQL.Append(SqlText(Pass));
             SQL.Append("',");
             SQL.Append("'");
             SQL.Append(SqlText(Cell_No));

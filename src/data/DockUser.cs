@@ -47,6 +47,13 @@ namespace DockWalkLib.data
                         return re;
                     }
                 }
+                else
+                {
+                    err = "Data Format Issue";
+                    re.Title = "NG";
+                    re.Detail.Add(err);
+                    return re;
+                }
             }
             else
             {
