@@ -39,15 +39,13 @@ namespace DockWalkLib.com
 //*************************************************
         public static string WriteEmptyLine()
         {
-            string error = null;
-            error = WriteLog(string.Empty);
+            string error = WriteLog(string.Empty);
             return error;
         }
 //*************************************************
         public static string WriteDashedLine()
         {
-            string error = null;
-            error = WriteLog(DOUBLE_DASHED_LINE);
+            string error = WriteLog(DOUBLE_DASHED_LINE);
             return error;
         }
         
