@@ -13,11 +13,11 @@ namespace DockWalkLib.data
             User = "";
             Branch = "";
 
-            string App_MG_ID = "";
+            string appCode = "";
 
             Result re = new Result();
             string err = null;
-            Key k = new Key();
+            Key key = new Key();
 
             if (string.IsNullOrEmpty(CellNo))
             {
@@ -26,18 +26,18 @@ namespace DockWalkLib.data
                 return re;
             }
 
-            string[] a1Arr = CellNo.Split(',');
-            if (a1Arr.Length == 2)
+            string[] arrCell = CellNo.Split(',');
+            if (arrCell.Length == 2)
             {
-                String a2 = k.Decryption(256, a1Arr[0]);
-                String a3 = k.Decryption(128, a1Arr[1]);
-                String[] a2Arr = a2.Split(',');
-                String[] a3Arr = a3.Split(',');
-                if (a2Arr.Length == 2 && a3Arr.Length == 2)
+                String cellDecrypt = key.Decryption(256, arrCell[0]);
+                String encryptNum = key.Decryption(128, arrCell[1]);
+                String[] arrDecrypt = cellDecrypt.Split(',');
+                String[] arrNum = encryptNum.Split(',');
+                if (arrDecrypt.Length == 2 && arrNum.Length == 2)
                 {
-                    if (Utilities.getInteger(a3Arr[0]) == Utilities.GetSum(a2Arr[0]) && Utilities.getInteger(a3Arr[1]) == Utilities.GetSum(a2Arr[1]))
+                    if (Utilities.getInteger(arrNum[0]) == Utilities.GetSum(arrDecrypt[0]) && Utilities.getInteger(arrNum[1]) == Utilities.GetSum(arrDecrypt[1]))
                     {
-                        Phone = a2Arr[0];
+                        Phone = arrDecrypt[0];
                     }
                     else
                     {
@@ -64,11 +64,11 @@ namespace DockWalkLib.data
             }
 
 
-            string a4 = k.Decryption(256, app);
-            String[] a4Arr = a4.Split(',');
-            if (a4Arr.Length == 2)
+            string appDecrypt = key.Decryption(256, app);
+            String[] arrAppCode = appDecrypt.Split(',');
+            if (arrAppCode.Length == 2)
             {
-                App_MG_ID = a4Arr[1];
+                appCode = arrAppCode[1];
             }
             else
             {
@@ -79,7 +79,7 @@ namespace DockWalkLib.data
             }
 
 
-            string sql = "SELECT A.ID,A.MG_ID,A.Name,A.Branch FROM MinovioMobile.dbo.MUser AS A LEFT JOIN MinovioMobile.dbo.MAppMng AS B ON A.MG_ID=B.MG_ID WHERE Phone='" + Phone.Replace("'", "''") + "' AND B.Name='" + App_MG_ID.Replace("'", "''") + "'";
+            string sql = "SELECT A.ID,A.MG_ID,A.Name,A.Branch FROM MinovioMobile.dbo.MUser AS A LEFT JOIN MinovioMobile.dbo.MAppMng AS B ON A.MG_ID=B.MG_ID WHERE Phone='" + Phone.Replace("'", "''") + "' AND B.Name='" + appCode.Replace("'", "''") + "'";
             DbProcess db = new DbProcess();
             err = db.GetData(Utilities.GetConnString("Brims", "Driver={SQL Server};Server=db-server.example;Database=Brims;UID=<user>;PWD=<password>;"), sql, out DataTable dt);
 
