@@ -7,11 +7,11 @@ namespace DockWalkLib.data
         {
             com.Result result;
 
-            string mError;
+            string branch;
             string phone;
             string name;
             DockUser user = new DockUser();
-            result = user.CheckUser(CellNo, app, out phone, out name, out mError);
+            result = user.CheckUser(CellNo, app, out phone, out name, out branch);
             if (result.Title == "OK")
             {
                 DockSingle dock = new DockSingle();
@@ -26,16 +26,16 @@ namespace DockWalkLib.data
         {
             com.Result result;
 
-            string mError;
+            string branch;
             string phone;
             string name;
             DockUser user = new DockUser();
-            result = user.CheckUser(CellNo, app, out phone, out name, out mError);
+            result = user.CheckUser(CellNo, app, out phone, out name, out branch);
             if (result.Title == "OK")
             {
                 DockSingle dock = new DockSingle();
                 dock.Phone = phone;
-                result = dock.SetResult(data, name, mError);
+                result = dock.SetResult(data, name, branch);
             }
 
             return result;
@@ -45,11 +45,11 @@ namespace DockWalkLib.data
         {
             com.Result result;
 
-            string mError;
+            string branch;
             string phone;
             string name;
             DockUser user = new DockUser();
-            result = user.CheckUser(CellNo, app, out phone, out name, out mError);
+            result = user.CheckUser(CellNo, app, out phone, out name, out branch);
             if (result.Title == "OK")
             {
                 DockTrailer dock = new DockTrailer();
@@ -63,11 +63,11 @@ namespace DockWalkLib.data
         {
             com.Result result;
 
-            string mError;
+            string branch;
             string phone;
             string name;
             DockUser user = new DockUser();
-            result = user.CheckUser(CellNo, app, out phone, out name, out mError);
+            result = user.CheckUser(CellNo, app, out phone, out name, out branch);
             if (result.Title == "OK")
             {
                 DockTrailer dock = new DockTrailer();
