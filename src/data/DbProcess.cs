@@ -41,7 +41,7 @@ namespace DockWalkLib.data {
                     result = SelectData(conn, sql2, out dt2);
                 }
             } finally {
-                if (conn != null) ((IDisposable)conn).Dispose();
+                if (conn != null) conn.Dispose();
             }
             
             return result;
@@ -125,7 +125,7 @@ namespace DockWalkLib.data {
                     }
                 }
             } finally {
-                if (conn != null) ((IDisposable)conn).Dispose();
+                if (conn != null) conn.Dispose();
             }
 
             return result;
@@ -150,7 +150,7 @@ namespace DockWalkLib.data {
                     if(mErr!=null)result.Add(mErr);
                 }
             } finally {
-                if (conn != null) ((IDisposable)conn).Dispose();
+                if (conn != null) conn.Dispose();
             }
 
             return result;

@@ -94,7 +94,7 @@ namespace DockWalkLib.data {
 
         private void InsertPorData(OdbcConnection conn, OdbcCommand cmd, string strSql) {
             cmd = new OdbcCommand(strSql, conn);
-            object o=cmd.ExecuteNonQuery();
+            cmd.ExecuteNonQuery();
             cmd.Dispose();
             cmd = null;
         }
