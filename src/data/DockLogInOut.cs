@@ -106,9 +106,9 @@ namespace DockWalkLib.data
                         " WHERE A.Phone='" + SqlText(Cell_No) + "' AND A.Name='" + SqlText(Name) + "'" +
                         " AND A.Password='" + SqlText(Pass) + "' AND B.Name='" + SqlText(AppCode) + "'";
 
-            DbProcess db1 = new DbProcess();
+            DbProcess db = new DbProcess();
             DataTable dt;
-            mError = db1.GetData(Utilities.GetConnString("Brims", "Driver={SQL Server};Server=db-server.example;Database=Brims;UID=db_user;PWD=<password>;"), mySQL, out dt);
+            mError = db.GetData(Utilities.GetConnString("Brims", "Driver={SQL Server};Server=db-server.example;Database=Brims;UID=db_user;PWD=<password>;"), mySQL, out dt);
             if (mError != null)//DB error
             {
                 result.Title = "NG";
@@ -146,7 +146,7 @@ namespace DockWalkLib.data
             SQL.Append(GPSOn);
             SQL.Append("')");
             string sql = SQL.ToString();
-            mError = db1.SetData(Utilities.GetConnString("Brims", "Driver={SQL Server};Server=db-server.example;Database=Brims;UID=db_user;PWD=<password>;"), sql);
+            mError = db.SetData(Utilities.GetConnString("Brims", "Driver={SQL Server};Server=db-server.example;Database=Brims;UID=db_user;PWD=<password>;"), sql);
             if (mError != null)//DB error
             {
                 result.Title = "NG";
