@@ -25,12 +25,12 @@ namespace DockWalkLib.data {
                 bool exPro = checkExistProData(conn, cmd, strSql, out result);
                 if (result == null) {
                     if (exPro) {  //Exist Pro
-                        result = UpdatePorData(conn, obj);
+                        result = UpdateProData(conn, obj);
                         if (result != null) {
                             Log.WriteLog("Error: (Update Dock Pro Data) " + result);
                         }
                     } else {  //Not exist Pro
-                        result = InsertPorData(conn, obj);
+                        result = InsertProData(conn, obj);
                         if (result != null) {
                             Log.WriteLog("Error: (Insert Dock Pro Data) " + result);
                         }
@@ -85,21 +85,21 @@ namespace DockWalkLib.data {
             return re;
         }
 
-        private void UpdatePorData(OdbcConnection conn,OdbcCommand cmd, string strSql) {
+        private void UpdateProData(OdbcConnection conn,OdbcCommand cmd, string strSql) {
             cmd = new OdbcCommand(strSql, conn);
             cmd.ExecuteNonQuery();
             cmd.Dispose();
             cmd = null;
         }
 
-        private void InsertPorData(OdbcConnection conn, OdbcCommand cmd, string strSql) {
+        private void InsertProData(OdbcConnection conn, OdbcCommand cmd, string strSql) {
             cmd = new OdbcCommand(strSql, conn);
             cmd.ExecuteNonQuery();
             cmd.Dispose();
             cmd = null;
         }
 
-        private string UpdatePorData(OdbcConnection conn, DockProObj obj) {
+        private string UpdateProData(OdbcConnection conn, DockProObj obj) {
             string result = null;
             OdbcCommand cmd = null;
 
@@ -141,7 +141,7 @@ namespace DockWalkLib.data {
             return result;
         }
 
-        private string InsertPorData(OdbcConnection conn, DockProObj obj) {
+        private string InsertProData(OdbcConnection conn, DockProObj obj) {
             string result = null;
             OdbcCommand cmd = null;
 

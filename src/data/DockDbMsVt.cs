@@ -99,7 +99,7 @@ namespace DockWalkLib.data
                 {
                     conn.Open();
 
-                    error = InsertPorData(conn, obj, user);
+                    error = InsertProData(conn, obj, user);
                 }
                 catch (Exception ex)
                 {
@@ -164,7 +164,7 @@ namespace DockWalkLib.data
             return error;
         }
         //***********************************
-        private string InsertPorData(System.Data.Odbc.OdbcConnection conn, DockProObj obj, string user)
+        private string InsertProData(System.Data.Odbc.OdbcConnection conn, DockProObj obj, string user)
         {
             string error = null;
             System.Data.Odbc.OdbcCommand command = null;
@@ -232,7 +232,7 @@ namespace DockWalkLib.data
             return mySQL;
         }
         //***********************************
-        private string UpdatePorData(System.Data.Odbc.OdbcConnection conn, DockProObj obj, string user)
+        private string UpdateProData(System.Data.Odbc.OdbcConnection conn, DockProObj obj, string user)
         {
             string error = null;
             System.Data.Odbc.OdbcCommand command = null;
